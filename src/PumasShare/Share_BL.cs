@@ -255,6 +255,7 @@ namespace PumasShare
                 {
                     retval = 1;
                 }
+                reader.Close();
             }
             catch (Exception e)
             {
@@ -303,6 +304,7 @@ namespace PumasShare
                 {
                     retval = 1;
                 }
+                reader.Close();
             }
             catch (Exception e)
             {
@@ -409,6 +411,7 @@ namespace PumasShare
                 {
                     retval = reader.GetInt32(0);
                 }
+                reader.Close();
             }
             catch (Exception e)
             {
@@ -446,6 +449,7 @@ namespace PumasShare
                 {
                     retval = reader.GetString(1);
                 }
+                reader.Close();
             }
             catch (Exception e)
             {
@@ -527,6 +531,7 @@ namespace PumasShare
                 {
                     retval = reader.GetInt32(0);
                 }
+                reader.Close();
             }
             catch (Exception e)
             {
@@ -562,6 +567,7 @@ namespace PumasShare
                 {
                     retval = reader.GetString(1);
                 }
+                reader.Close();
             }
             catch (Exception e)
             {
