@@ -15,7 +15,7 @@ namespace PumasShare
             "  addfolder PATH [subdir] add a folder, or a subfolder\n" +
             "  grant PATH USER RIGHT   give a user a right (a number) on a folder\n" +
             "  revoke PATH USER        take a user's right on a folder away\n" +
-            "  relocate OLD NEW        rewrite the paths that contain OLD\n" +
+            "  relocate OLD NEW        move the folder OLD, and the folders under it, to NEW\n" +
             "  rights PATH             list the users and rights on a folder";
 
         internal static void Main(string[] args)

@@ -105,7 +105,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -117,7 +117,7 @@ namespace PumasShare
             int userId = getUserId(user);
             int folderId = getPathId(folder);
             
-            if (userId > 0)
+            if (userId > 0 && folderId > 0)
             {
                 if (AddLink(folderId.ToString(), userId.ToString(), right))
                     return true;
@@ -156,8 +156,8 @@ namespace PumasShare
                 command.Connection = connection;
                 command.CommandType = System.Data.CommandType.Text;
 
-                command.CommandText = "select * from \"directories\" where \"Path\" LIKE @pattern";
-                command.Parameters.AddWithValue("@pattern", "%" + oldf + "%");
+                command.CommandText = "select * from \"directories\" where \"Path\" = @old or substr(\"Path\", 1, length(@old) + 1) in (@old || '/', @old || '\\')";
+                command.Parameters.AddWithValue("@old", oldf);
                 reader = command.ExecuteReader();
                 while (reader.Read())
                 {
@@ -169,7 +169,7 @@ namespace PumasShare
                     command.CommandType = System.Data.CommandType.Text;
 
                     command.CommandText = "update \"directories\" set \"Path\"=@path where \"Id\"=@id";
-                    command.Parameters.AddWithValue("@path", path.Replace(oldf,newf));
+                    command.Parameters.AddWithValue("@path", newf + path.Substring(oldf.Length));
                     command.Parameters.AddWithValue("@id", id);
                     int retval = command.ExecuteNonQuery();
                     if (retval != 1)
@@ -185,7 +185,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -195,8 +195,8 @@ namespace PumasShare
             SQLiteConnection connection = null;
             SQLiteCommand command = null;
             int retval = -1;
-            Users = null;
-            Rights = null;
+            Users = new List<int>();
+            Rights = new List<int>();
             try
             {
                 connection = new SQLiteConnection();
@@ -227,7 +227,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -265,7 +265,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -314,7 +314,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -346,7 +346,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -382,7 +382,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -421,7 +421,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -459,7 +459,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -503,7 +503,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -541,7 +541,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -577,7 +577,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -589,7 +589,7 @@ namespace PumasShare
             SQLiteConnection connection = null;
             SQLiteCommand command = null;
             int retval = -1;
-            Paths = null;
+            Paths = new List<cDirectories>();
             try
             {
                 connection = new SQLiteConnection();
@@ -616,7 +616,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -628,7 +628,7 @@ namespace PumasShare
             SQLiteConnection connection = null;
             SQLiteCommand command = null;
             int retval = -1;
-            Users = null;
+            Users = new List<cUsers>();
             try
             {
                 connection = new SQLiteConnection();
@@ -655,7 +655,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -695,7 +695,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }
@@ -731,7 +731,7 @@ namespace PumasShare
             {
                 if (connection != null)
                 {
-                    command.Dispose();
+                    command?.Dispose();
                     connection.Close();
                 }
             }

@@ -71,6 +71,7 @@ namespace PumasShare.Tests
             Assert.Equal("ok\n", run("grant", "/srv/a", "alice", "2"));
             Assert.Equal("refused\n", run("grant", "/srv/a", "bob", "1"));
             Assert.Equal("refused\n", run("grant", "/srv/a", "carol", "1"));
+            Assert.Equal("refused\n", run("grant", "/srv/none", "bob", "1"));
 
             Assert.Equal("BOB\t1\nALICE\t2\n", run("rights", "/srv/a"));
         }
@@ -108,11 +109,22 @@ namespace PumasShare.Tests
         {
             run("addfolder", "/srv/a");
             run("addfolder", "/srv/a/sub", "subdir");
+            run("addfolder", "/srv/ab");
+            run("addfolder", "/data/srv/a");
 
             run("relocate", "/srv/a", "/srv/b");
 
-            Assert.Equal("1\t/srv/b\n", run("folders"));
+            Assert.Equal("1\t/srv/b\n3\t/srv/ab\n4\t/data/srv/a\n", run("folders"));
             Assert.Equal("refused\n", run("addfolder", "/srv/b/sub", "subdir"));
+        }
+
+        [Fact]
+        public void Commands_ListNothingAndRefuse_WhenTheDatabaseCannotBeOpened()
+        {
+            Directory.CreateDirectory("pumasShareDB.db3");
+
+            Assert.DoesNotContain("\t", run("users"));
+            Assert.EndsWith("refused\n", run("adduser", "bob"));
         }
 
         [Fact]
