@@ -208,8 +208,6 @@ namespace PumasShare
                 command.CommandText = "select * from \"links\" where \"dirId\" = @dirId";
                 command.Parameters.AddWithValue("@dirId", a_folderId);
                 SQLiteDataReader reader = command.ExecuteReader();
-                Users = new List<int>();
-                Rights = new List<int>();
                 while (reader.Read())
                 {
                     int userId = reader.GetInt32(1);
@@ -600,7 +598,6 @@ namespace PumasShare
                 command.CommandType = System.Data.CommandType.Text;
                 command.CommandText = "select * from \"Directories\" where \"Subdir\" == 0";
                 SQLiteDataReader reader = command.ExecuteReader();
-                Paths = new List<cDirectories>();
                 while (reader.Read())
                 {
                     int id = reader.GetInt32(0);
@@ -639,7 +636,6 @@ namespace PumasShare
                 command.CommandType = System.Data.CommandType.Text;
                 command.CommandText = "select * from \"Users\"";
                 SQLiteDataReader reader = command.ExecuteReader();
-                Users = new List<cUsers>();
                 while (reader.Read())
                 {
                     int id = reader.GetInt32(0);
