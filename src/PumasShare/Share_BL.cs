@@ -24,14 +24,14 @@ namespace PumasShare
 
         public List<cUsers> GetUsers()
         {
-            List<cUsers> users = new List<cUsers>();
+            List<cUsers> users;
             getUsers(out users);
             return users;
         }
 
         public List<cDirectories> GetDirectories()
         {
-            List<cDirectories> directories = new List<cDirectories>();
+            List<cDirectories> directories;
             getPaths(out directories);
             return directories;
         }
